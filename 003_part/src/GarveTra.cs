@@ -170,11 +170,11 @@ public class GarveTra
 
         if (currentNode.NextSibling != null) return currentNode.NextSibling;
 
-        // After a leaf that has no next sibling, the walk climbs only one level. If the parent
-        // also has no next sibling, it ends.
-        if (currentNode.ParentNode != null && currentNode.ParentNode.NextSibling != null)
+        // After a leaf that has no next sibling, the walk climbs the ancestors until one has a
+        // next sibling. If none has, it ends.
+        while ((currentNode = currentNode.ParentNode) != null)
         {
-            return currentNode.ParentNode.NextSibling;
+            if (currentNode.NextSibling != null) return currentNode.NextSibling;
         }
         return null;
     }
