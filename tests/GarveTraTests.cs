@@ -26,9 +26,9 @@ public class GarveTraTests
     }
 
     [Fact]
-    public void SameCodeUnderDifferentParentsThrows()
+    public void SameCodeUnderDifferentParentsIsNotMerged()
     {
         String input = "<root>" + Node("a", Node("x")) + Node("b", Node("x")) + "</root>";
-        Assert.Throws<ApplicationException>(() => Group(input));
+        Assert.Equal(input, Group(input));
     }
 }

@@ -128,9 +128,9 @@ public class GarveTra
         while (gr != null)
         {
             string firstUniqCodeValue = gr.Attributes[groupingAttributeName].Value;
-            // This searches the whole document for "node" elements, at any depth. Duplicates seen
+            // This searches only gr's siblings, as PerformGrouping merges only siblings. Duplicates seen
             // earlier have already been removed, so list[0] is gr itself.
-            XmlNodeList list = xmlDoc.SelectNodes("//node[@" + groupingAttributeName + "=" + ToXPathLiteral(firstUniqCodeValue) + "]");
+            XmlNodeList list = gr.ParentNode.SelectNodes("node[@" + groupingAttributeName + "=" + ToXPathLiteral(firstUniqCodeValue) + "]");
             if (list.Count > 1)
             {
                 for (int i = 1; i < list.Count; i++)
@@ -145,7 +145,7 @@ public class GarveTra
                 }
             }
             // The walk is in document order, so gr is always the first remaining node with its
-            // code.
+            // code among its siblings.
             gr = GetNextNode(gr);
         }
     }
