@@ -35,9 +35,7 @@ namespace BaseCalcs
         public double Variance(Vector x)
         {
             // Variance is the covariance of x with itself, so it also uses n - 1.
-            double variance = Covariance(x, x);
-
-            return variance;
+            return Covariance(x, x);
         }
 
     }

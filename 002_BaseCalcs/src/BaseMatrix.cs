@@ -11,12 +11,10 @@ namespace BaseCalcs
         public Vector Mean(Matrix m)
         {
             Vector ret = new Vector(m.ColumnCount);
-            Accumulator s = null;
 
             for (int i = 0; i < m.ColumnCount; i++)
             {
-                s = new Accumulator((double[])m.GetColumnVector(i));
-                ret[i] = s.Mean;
+                ret[i] = new Accumulator((double[])m.GetColumnVector(i)).Mean;
             }
 
             return ret;
@@ -25,39 +23,35 @@ namespace BaseCalcs
         //calculates the mean value of a vector
         public double Mean(Vector v)
         {
-            Accumulator s = null;
-
-            s = new Accumulator((double[])v);
-            return s.Mean;
+            return new Accumulator((double[])v).Mean;
         }
 
         //calculates the middle value of each column of a matrix
         public Vector Median(Matrix m)
         {
             Vector ret = new Vector(m.ColumnCount);
-            Vector ret2 = null;
 
             for (int i = 0; i < m.ColumnCount; i++)
             {
-                ret2 = Sort(m.GetColumnVector(i));
+                Vector sorted = Sort(m.GetColumnVector(i));
 
                 // A single value is its own median; the odd-count branch would give the same
                 // result.
-                if (ret2.Length == 1)
-                    ret[i] = ret2[0];
+                if (sorted.Length == 1)
+                    ret[i] = sorted[0];
                 else
                 {
-                    if (ret2.Length % 2 == 1)
+                    if (sorted.Length % 2 == 1)
                     {
                         // With an odd count integer division picks the middle index, e.g. length 5
                         // gives index 2.
-                        ret[i] = ret2[ret2.Length / 2];
+                        ret[i] = sorted[sorted.Length / 2];
                     }
                     else
                     {
                         // With an even count the median is the average of the two middle sorted
                         // values, e.g. {1, 2, 3, 4} gives (2 + 3) / 2 = 2.5.
-                        ret[i] = (ret2[(ret2.Length / 2) - 1] + ret2[ret2.Length / 2]) / 2;
+                        ret[i] = (sorted[(sorted.Length / 2) - 1] + sorted[sorted.Length / 2]) / 2;
                     }
                 }
             }
@@ -69,22 +63,20 @@ namespace BaseCalcs
         public double Median(Vector v)
         {
             double ret = 0;
-            Vector ret2 = null;
+            Vector sorted = Sort(v);
 
-            ret2 = Sort(v);
-
-            if (ret2.Length == 1)
-                ret = ret2[0];
+            if (sorted.Length == 1)
+                ret = sorted[0];
             else
             {
-                if (ret2.Length % 2 == 1)
+                if (sorted.Length % 2 == 1)
                 {
-                    ret = ret2[ret2.Length / 2];
+                    ret = sorted[sorted.Length / 2];
                 }
                 else
                 {
                     // An empty vector reaches this branch and reads index -1.
-                    ret = (ret2[(ret2.Length / 2) - 1] + ret2[ret2.Length / 2]) / 2;
+                    ret = (sorted[(sorted.Length / 2) - 1] + sorted[sorted.Length / 2]) / 2;
                 }
             }
             return ret;
