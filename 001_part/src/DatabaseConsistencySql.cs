@@ -54,11 +54,11 @@ public class DatabaseConsistencySql {
         
         DataTable tableOld = tableEtalon.Clone();
         
-        foreach (DataRow currentRow in tableEtalon.Rows) {
+        foreach (DataRow etalonRow in tableEtalon.Rows) {
             // The id value is concatenated into a DataTable filter expression, so matching relies
             // on id formatting as a plain numeric literal; a null id yields "id = ", which Select
             // rejects.
-            String filter = "id = " + currentRow["id"];
+            String filter = "id = " + etalonRow["id"];
             // Select scans tableCurrent for each reference row, so the cost grows with the product
             // of the two row counts.
             DataRow[] findRows = tableCurrent.Select(filter);
@@ -73,7 +73,7 @@ public class DatabaseConsistencySql {
                     // Object.Equals on boxed values: DBNull equals DBNull, but an Int32 never
                     // equals an Int64 holding the same number, so column types must match between
                     // the two tables.
-                    if (!currentRow[column.ColumnName].Equals(findedRow[column.ColumnName])) {
+                    if (!etalonRow[column.ColumnName].Equals(findedRow[column.ColumnName])) {
                         // Пропускаем столбцы, факт соответствия которых зависит не только от значения в текущей строке
                         if (column.ColumnName == "is_user_defined") continue;
                         isRowEqual = false;
@@ -85,14 +85,14 @@ public class DatabaseConsistencySql {
                     // В таблицу-результат вносим новые данные из текущей таблицы
                     tableUpdate.Rows.Add(findedRow.ItemArray);
                     // В старую таблицу - старые данные из эталонной
-                    tableOld.Rows.Add(currentRow.ItemArray);
+                    tableOld.Rows.Add(etalonRow.ItemArray);
                 }
             }
             else if (findRows.Length > 1) {
                 // Duplicate ids in the live table abort the whole procedure before any result set
                 // is sent.
                 throw new ApplicationException(
-                    "В таблице (" + currentTableName + ") существует несколько строк с однкаовым значением id = " + currentRow["id"]);
+                    "В таблице (" + currentTableName + ") существует несколько строк с однкаовым значением id = " + etalonRow["id"]);
             }
             // Иначе (строка отсутствует в текущей таблице)
             else {
@@ -103,7 +103,7 @@ public class DatabaseConsistencySql {
                 // Добавляем новую строку в таблицу
                 tableUpdate.Rows.Add(newTableUpdateRow);
                 // В старой таблице представляем строку, которая отсутствует в действительности
-                tableOld.Rows.Add(currentRow.ItemArray);
+                tableOld.Rows.Add(etalonRow.ItemArray);
             }
         }
         
@@ -173,10 +173,10 @@ public class DatabaseConsistencySql {
         
         DataTable tableOld = tableEtalon.Clone();
         
-        foreach (DataRow currentRow in tableEtalon.Rows) {
+        foreach (DataRow etalonRow in tableEtalon.Rows) {
             // Both key parts are concatenated into the filter; a missing live pair adds an
             // all-DBNull row, including null key columns, to the first result set.
-            String filter = "factor_id = " + currentRow["factor_id"] + " AND object_class_id = " + currentRow["object_class_id"];
+            String filter = "factor_id = " + etalonRow["factor_id"] + " AND object_class_id = " + etalonRow["object_class_id"];
             DataRow[] findRows = tableCurrent.Select(filter);
             if (findRows.Length == 1) {
                 DataRow findedRow = findRows[0];
@@ -184,7 +184,7 @@ public class DatabaseConsistencySql {
                 // Перебираем все совпадаемые стобцы строк и проверяем их на равенство
                 Boolean isRowEqual = true;
                 foreach (DataColumn column in tableEtalon.Columns) {
-                    if (!currentRow[column.ColumnName].Equals(findedRow[column.ColumnName])) {
+                    if (!etalonRow[column.ColumnName].Equals(findedRow[column.ColumnName])) {
                         // Пропускаем столбцы, факт соответствия которых зависит не только от значения в текущей строке
                         if (column.ColumnName == "id" || column.ColumnName == "is_required") continue;
                         isRowEqual = false;
@@ -196,13 +196,13 @@ public class DatabaseConsistencySql {
                     // В таблицу-результат вносим новые данные из текущей таблицы
                     tableUpdate.Rows.Add(findedRow.ItemArray);
                     // В старую таблицу - старые данные из эталонной
-                    tableOld.Rows.Add(currentRow.ItemArray);
+                    tableOld.Rows.Add(etalonRow.ItemArray);
                 }
             }
             else if (findRows.Length > 1) {
                 // Duplicate key pairs in the live table abort the procedure before any output.
                 throw new ApplicationException(
-                    "В таблице (" + factorClassCurrentTableName + ") существует несколько строк с однковым значением factor_id = " + currentRow["factor_id"] + " и object_class_id = " + currentRow["object_class_id"]);
+                    "В таблице (" + factorClassCurrentTableName + ") существует несколько строк с однковым значением factor_id = " + etalonRow["factor_id"] + " и object_class_id = " + etalonRow["object_class_id"]);
             }
             // Иначе (строка отсутствует в текущей таблице)
             else {
@@ -213,7 +213,7 @@ public class DatabaseConsistencySql {
                 // Добавляем новую строку в таблицу
                 tableUpdate.Rows.Add(newTableUpdateRow);
                 // В старой таблице представляем строку, которая отсутствует в действительности
-                tableOld.Rows.Add(currentRow.ItemArray);
+                tableOld.Rows.Add(etalonRow.ItemArray);
             }
         }
         
