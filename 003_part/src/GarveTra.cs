@@ -28,8 +28,7 @@ public class GarveTra
         {
             // Only the root element is returned, not the document node.
             XmlReader xmlReader = new XmlNodeReader(xmlDoc.FirstChild);
-            SqlXml sqlXmlGrouped = new SqlXml(xmlReader);
-            return sqlXmlGrouped;
+            return new SqlXml(xmlReader);
         }
         else
         {
@@ -56,16 +55,16 @@ public class GarveTra
         {
             // Every sibling list on this level is merged before any children are collected. This
             // way, children moved into a surviving node join that node's list on the next level.
-            foreach (List<XmlNode> grandXmlNodes in listListXmlNodes)
+            foreach (List<XmlNode> siblingXmlNodes in listListXmlNodes)
             {
-                PerformGroupingLevel(grandXmlNodes, groupingAttributeName);
+                PerformGroupingLevel(siblingXmlNodes, groupingAttributeName);
             }
 
             List<List<XmlNode>> computedList = new List<List<XmlNode>>();
 
-            foreach (List<XmlNode> grandXmlNodes in listListXmlNodes)
+            foreach (List<XmlNode> siblingXmlNodes in listListXmlNodes)
             {
-                foreach (XmlNode xmlNode in grandXmlNodes)
+                foreach (XmlNode xmlNode in siblingXmlNodes)
                 {
                     if (xmlNode.HasChildNodes)
                     {
@@ -135,13 +134,13 @@ public class GarveTra
             {
                 for (int i = 1; i < list.Count; i++)
                 {
-                    var p = list[i];
-                    while (p.HasChildNodes)
+                    var duplicateNode = list[i];
+                    while (duplicateNode.HasChildNodes)
                     {
-                        XmlNode xmlNode = p.RemoveChild(p.FirstChild);
+                        XmlNode xmlNode = duplicateNode.RemoveChild(duplicateNode.FirstChild);
                         gr.AppendChild(xmlNode);
                     }
-                    p.ParentNode.RemoveChild(p);
+                    duplicateNode.ParentNode.RemoveChild(duplicateNode);
                 }
             }
             // The walk is in document order, so gr is always the first remaining node with its
